@@ -212,6 +212,8 @@ namespace Selsatia
                 CQuad.showQuad();
                 CQuad.run(this._canvas);
                 CQuad.lastBtnPress = DateTime.Now;
+                this._canvas.PreviewMouseDown += (sender, e) => CQuad.resetMyTouchTimeout();
+                new DispatcherTimer(TimeSpan.FromSeconds(1), DispatcherPriority.Background, GPCallback.showQueuedQuad, this._canvas.Dispatcher);
                 CTastatur._item.run(this._canvas, geometry.Width, geometry.Height);
             
                 return rootWindow.Handle; 
@@ -680,7 +682,7 @@ namespace Selsatia
         public Uri buildCamArchPicUrl(int _archKey, int _picKey)
         {
             string pathTotalImage = "plugins\\camarch\\pic\\" + _archKey.ToString() + "\\" + _picKey.ToString();
-            Uri url = new Uri(pathTotalImage);
+            Uri url = new Uri(pathTotalImage, UriKind.Relative);
 
             return url;
         }
@@ -704,6 +706,24 @@ namespace Selsatia
         public static void onTopEnqueue(IQuadContent _instance, int _priority, int _lease, int _pos)
         {
             CQuad.quadQueue.enqueue(_instance, _priority, _lease, _pos);
+        }
+
+        private const int touchTimeout = 30;
+
+        // after touchTimeout seconds without a press the first queued plug-in whose lease is not over is shown
+        public static void showQueuedQuad(object sender, EventArgs e)
+        {
+            if (CQuad._Panel == null || (DateTime.Now - CQuad.lastBtnPress).TotalSeconds < GPCallback.touchTimeout)
+                return;
+
+            int pos;
+            CQuad.quadQueue.checkLease();
+            IQuadContent instance = CQuad.quadQueue.dequeue(out pos);
+            if (instance != null)
+            {
+                CQuad.resetMyTouchTimeout();
+                CQuad._Panel.Dispatcher.BeginInvoke(new dlgSelectTab(CQuad.selectTab), instance._id, pos);
+            }
         }
 
         private delegate void dlgShowQuad();

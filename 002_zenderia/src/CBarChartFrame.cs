@@ -109,7 +109,7 @@ namespace dalnetix.UI.Module
         private double myOffsetValue1 = 0.0;
         private double myOffsetValue2 = 0.0;
 
-        private CChartStaticticInfo statisticInfo=null;
+        private CChartStatisticInfo statisticInfo=null;
 
         private double min1; 
         private double max1; 
@@ -976,7 +976,7 @@ namespace dalnetix.UI.Module
             }
             if (UseStatisticInfo)
             {
-                statisticInfo = new CChartStaticticInfo(statisticInfoData,myLayerType);
+                statisticInfo = new CChartStatisticInfo(statisticInfoData,myLayerType);
                 statisticInfo.Unit1 = Unit1;
                 statisticInfo.Unit2 = Unit2;
                 statisticInfo.run(this);

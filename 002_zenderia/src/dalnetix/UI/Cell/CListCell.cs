@@ -1,0 +1,13 @@
+namespace dalnetix.UI.Cell
+{
+    class CListCell
+    {
+        internal class Data
+        {
+        }
+
+        internal class Item
+        {
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace dalnetix.UI.Cell
+{
+    class CSelectableListCell
+    {
+        internal class Data
+        {
+        }
+
+        internal class Item
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace dalnetix.UI.Module
+{
+    public enum ARCHIVE_AGGREGATION
+    {
+        MIN,
+        MAX,
+        AVERAGE
+    }
+}
