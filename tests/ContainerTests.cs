@@ -1,0 +1,78 @@
+using System;
+using System.IO;
+using dalnetix;
+using dalnetix.Core.Util;
+using Selsatia;
+using Xunit;
+
+// Rules of the container's jobs that run without WPF, through the container's own classes.
+public class ContainerTests
+{
+    [Fact]
+    public void C9_QueueGivesTheLowestPriorityNumberFirst()
+    {
+        QuadQueue queue = new QuadQueue();
+        queue.enqueue(null, 3, 60, 1);
+        queue.enqueue(null, 1, 60, 2);
+        queue.enqueue(null, 2, 60, 3);
+
+        int pos;
+        queue.dequeue(out pos);
+        Assert.Equal(2, pos);
+        queue.dequeue(out pos);
+        Assert.Equal(3, pos);
+        queue.dequeue(out pos);
+        Assert.Equal(1, pos);
+        Assert.Null(queue.dequeue(out pos));
+        Assert.Equal(0, pos);
+    }
+
+    [Fact]
+    public void C9_CheckLeaseDropsTheRequestsWhoseLeaseIsOver()
+    {
+        QuadQueue queue = new QuadQueue();
+        queue.enqueue(null, 1, -1, 1);
+        queue.enqueue(null, 2, 60, 2);
+
+        queue.checkLease();
+
+        Assert.Equal(1, queue.count);
+        int pos;
+        queue.dequeue(out pos);
+        Assert.Equal(2, pos);
+    }
+
+    [Fact]
+    public void C7_CameraPictureUrlIsRelativeToTheStorage()
+    {
+        Uri url = new GPCallback(null).buildCamArchPicUrl(3, 17);
+
+        Assert.False(url.IsAbsoluteUri);
+        Assert.Equal("plugins\\camarch\\pic\\3\\17", url.OriginalString);
+    }
+
+    [Theory]
+    [InlineData(2021, 1, 3, 53)]
+    [InlineData(2021, 1, 4, 1)]
+    [InlineData(2024, 12, 30, 1)]
+    [InlineData(2026, 12, 10, 50)]
+    public void C11_CalendarWeeksFollowIso8601(int year, int month, int day, int week)
+    {
+        Assert.Equal(week, DateUtils.GetCalendarWeek(new DateTime(year, month, day)).Week);
+    }
+
+    [Fact]
+    public void C1_LogWritesErrorsAndInfosToTheirFiles()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+        Directory.CreateDirectory(dir);
+        CLog.init(Path.Combine(dir, "error.log"), Path.Combine(dir, "info.log"));
+
+        CLog.logError("BAR-CHART", new InvalidOperationException("no archive"));
+        CLog.logInfo("QUAD", "Reload BarChart");
+
+        Assert.Contains("no archive", File.ReadAllText(Path.Combine(dir, "error.log")));
+        Assert.Contains("Reload BarChart", File.ReadAllText(Path.Combine(dir, "info.log")));
+        Assert.DoesNotContain("no archive", File.ReadAllText(Path.Combine(dir, "info.log")));
+    }
+}
