@@ -2,23 +2,13 @@ namespace dalnetix
 {
     using System.Xml;
 
-    static class CFonts
+    // Keeps the framework design's <fonts base="font family" ...> element with the elements inside it
+    // (see CDesignStore.load); GPFramework.readDesign gives "base" to CText.
+    class CFonts : CDesignData<CFonts>
     {
-        #region Fields
-
-        internal static readonly CDesignStore myFonts = new CDesignStore();
-
-        #endregion
-
-        #region Methods
-
-        // Reads the framework design's <fonts base="font family" ...> element with the elements inside it
-        // (e.g. <font ... />), as CDesignStore.load describes; GPFramework.readDesign gives "base" to CText.
         public static void onDesignData(XmlReader _xml)
         {
-            myFonts.load(_xml);
+            LoadDesignData(_xml);
         }
-
-        #endregion
     }
 }
