@@ -1,13 +1,49 @@
 using System;
 using System.IO;
+using System.Xml;
 using dalnetix;
 using dalnetix.Core.Util;
 using Selsatia;
 using Xunit;
 
-// Rules of the container's jobs that run without WPF, through the container's own classes.
+// Rules of the container's jobs that run without WPF, through the container's own classes,
+// on the data files of the container's example (examples/GPContainerHost/storage).
 public class ContainerTests
 {
+    private static string Storage(string _path)
+    {
+        return Path.Combine(AppContext.BaseDirectory, "storage", _path);
+    }
+
+    [Fact]
+    public void C1_TranslationsOfAllFilesInTheLanguageOfTheMap()
+    {
+        CTranslate.readTransData(File.OpenRead(Storage("framework/language.xml")));
+        CTranslate.readTransData(File.OpenRead(Storage("client/language.xml")));
+
+        CTranslate._langCode = "en";
+        Assert.Equal("Mon", CTranslate.translate("#mo"));
+        CTranslate._langCode = "de";
+        Assert.Equal("Mo", CTranslate.translate("#mo"));
+        Assert.NotEqual("#chart.7d", CTranslate.translate("#chart.7d"));
+        Assert.Equal("#no.such.key", CTranslate.translate("#no.such.key"));
+    }
+
+    [Fact]
+    public void C10_KeyboardLayoutPagesGiveTheKeysTexts()
+    {
+        CTastaturLayout layout = new CTastaturLayout();
+        XmlReader xml = XmlReader.Create(Storage("framework/keyboard/latin.xml"));
+        xml.MoveToContent();
+        layout.load(xml);
+
+        Assert.Equal("q", layout.getPage(0).getText(1));
+        Assert.Equal("Q", layout.getPage(1).getText(1));
+        Assert.Equal("ä", layout.getPage(2).getText(11));
+        Assert.Null(layout.getPage(0).getText(901));
+        Assert.Null(layout.getPage(4));
+    }
+
     [Fact]
     public void C9_QueueGivesTheLowestPriorityNumberFirst()
     {
