@@ -10,8 +10,6 @@ namespace dalnetix
     // The message shown over the keyboard when an alpha field refuses input; a touch closes it
     public class CAlphaPopupError : Canvas, IPopupBase
     {
-        private static CAlphaPopupError myItem = null;
-
         CPopupClickAreaData myData = null;
         Canvas displayCanvas;
 
@@ -21,17 +19,7 @@ namespace dalnetix
             Visibility = System.Windows.Visibility.Collapsed;
         }
 
-        public static CAlphaPopupError _item
-        {
-            get
-            {
-                if (myItem == null)
-                {
-                    myItem = new CAlphaPopupError();
-                }
-                return myItem;
-            }
-        }
+        public static CAlphaPopupError _item { get; } = new CAlphaPopupError();
 
         // <popup_alpha_error left="170" top="150" width="300" height="80" ico="error_box" text="Text too long">
         //   <txt left="10" top="0" width="280" height="80" align="center" />

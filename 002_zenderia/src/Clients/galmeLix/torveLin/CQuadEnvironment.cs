@@ -23,8 +23,6 @@ namespace dalnetix
 
         #region Fields
 
-        private static CQuadEnvironment myItem = null;
-
         public string systemId;
 
         public string currentUser;
@@ -79,17 +77,7 @@ namespace dalnetix
 
         #region Constructors
 
-        public static CQuadEnvironment _item
-        {
-            get
-            {
-                if (myItem == null)
-                {
-                    myItem = new CQuadEnvironment();
-                }
-                return myItem;
-            }
-        }
+        public static CQuadEnvironment _item { get; } = new CQuadEnvironment();
 
         #endregion
 
