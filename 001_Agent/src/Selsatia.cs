@@ -713,7 +713,8 @@ namespace Selsatia
         // after touchTimeout seconds without a press the first queued plug-in whose lease is not over is shown
         public static void showQueuedQuad(object sender, EventArgs e)
         {
-            if (CQuad._Panel == null || (DateTime.Now - CQuad.lastBtnPress).TotalSeconds < GPCallback.touchTimeout)
+            if (CQuad._Panel == null || CQuad._Panel.Visibility != Visibility.Visible
+                || (DateTime.Now - CQuad.lastBtnPress).TotalSeconds < GPCallback.touchTimeout)
                 return;
 
             int pos;

@@ -394,6 +394,7 @@ namespace dalnetix.UI.Module
         public override void Stop()
         {
             Loaded -= loadHandler;
+            myReloadTimer.Stop();
 
             clear();
         }

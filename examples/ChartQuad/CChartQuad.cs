@@ -25,7 +25,7 @@ namespace ChartQuad
 
         private Canvas myCanvas;
 
-        private CBarChartFrame myFrame = null;
+        private CBarChartFrame myFrame;
 
         #endregion
 
@@ -98,33 +98,35 @@ namespace ChartQuad
         public void run(Canvas _canvas)
         {
             this.myCanvas = _canvas;
+
+            XmlReader project = (this.myProjectData != null) ? XmlReader.Create(new MemoryStream(this.myProjectData)) : null;
+            this.myFrame = new CBarChartFrame(project, LAYOUT_TYPE.LAYER_1, true);
+            this.myFrame.Title = this.myFrame.ChartName;
+            this.myFrame.Controller = new CFrameController();
         }
 
         public void show(int _pos)
         {
             this.clear();
 
-            XmlReader project = (this.myProjectData != null) ? XmlReader.Create(new MemoryStream(this.myProjectData)) : null;
-            this.myFrame = new CBarChartFrame(project, LAYOUT_TYPE.LAYER_1, true);
-            this.myFrame.Title = this.myFrame.ChartName;
-            this.myFrame.Controller = new CFrameController();
-
             this.myFrame.Start();
             this.myCanvas.Children.Add(this.myFrame);
             this.myFrame.show();
 
-            this.myFrame.Controller.ValueLabel[0] = CText.create(this.myLabelData, this.myFrame);
-            this.myFrame.Controller.ValueString[0] = CText.create(this.myValueData, this.myFrame);
-            this.myFrame.Controller.ValueString[0]._text = CTranslate.translate("#chartquad.novalue");
+            CFrameController controller = this.myFrame.Controller;
+            controller.ValueLabel[0] = CText.create(this.myLabelData, this.myFrame);
+            controller.ValueString[0] = CText.create(this.myValueData, this.myFrame);
+            controller.ValueString[0]._text = CTranslate.translate("#chartquad.novalue");
         }
 
         public void clear()
         {
-            if (this.myFrame != null)
+            if (this.myFrame.Parent != null)
             {
+                this.myFrame.Controller.ValueLabel[0].clear();
+                this.myFrame.Controller.ValueString[0].clear();
                 this.myFrame.Stop();
                 this.myCanvas.Children.Remove(this.myFrame);
-                this.myFrame = null;
             }
         }
 

@@ -6,6 +6,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Interop;
 using System.Xml;
 using Selsatia;
@@ -23,7 +24,8 @@ namespace GPContainerHost
         {
             string language = args.Length > 0 ? args[0] : "de";
             Application app = new Application();
-            Window window = new Window { Title = "GPContainerHost", Width = 800, Height = 480 };
+            Window window = new Window { Title = "GPContainerHost", SizeToContent = SizeToContent.WidthAndHeight,
+                                         ResizeMode = ResizeMode.NoResize, Content = new Border { Width = 800, Height = 480 } };
             window.Show();
 
             container = new GPContainer("panel", "config.xml");
@@ -43,6 +45,8 @@ namespace GPContainerHost
                 }
             };
             cb.DataloggerChannelData = Datalogger;
+            foreach (string line in File.ReadAllLines(StoragePath("tags.csv")))
+                bus[int.Parse(line.Split(';')[0])] = double.Parse(line.Split(';')[1], CultureInfo.InvariantCulture);
             cb.RegisterKNXObserver = tag => { if (bus.ContainsKey(tag)) Echo(tag, bus[tag]); };
             cb.WriteTagDouble = Echo;
             cb.ToggleTagDouble = (tag, value) => Echo(tag, bus.ContainsKey(tag) && bus[tag] == value ? 0 : value);
@@ -75,7 +79,8 @@ namespace GPContainerHost
             File.WriteAllBytes(file, data);
         }
 
-        // the bus: keeps the value and echoes it to the container's observers
+        // the bus: keeps the value (tags.csv holds "tag;value" lines of the values it starts with)
+        // and echoes it to the container's observers
         static void Echo(int tag, double value)
         {
             bus[tag] = value;
@@ -90,8 +95,8 @@ namespace GPContainerHost
             if (!File.Exists(file))
                 return null;
             string[] times = period.Split('/');
-            DateTime start = DateTime.ParseExact(times[0], "dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture);
-            DateTime end = DateTime.ParseExact(times[1], "dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture);
+            DateTime start = DateTime.ParseExact(times[0], "dd.MM.yyyy HH:mm:ss", CultureInfo.CurrentCulture);
+            DateTime end = DateTime.ParseExact(times[1], "dd.MM.yyyy HH:mm:ss", CultureInfo.CurrentCulture);
             double blockTicks = (double)(end - start).Ticks / blockCount;
             List<double>[] blocks = Enumerable.Range(0, blockCount).Select(i => new List<double>()).ToArray();
             DateTime now = DateTime.Now;

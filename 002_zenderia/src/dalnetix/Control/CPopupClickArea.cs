@@ -65,7 +65,8 @@ namespace dalnetix
 
         private void refresh()
         {
-            string text = (mySecState && myData.mySecText != null) ? myData.mySecText : (myKeyText ?? myData.myPrimeText ?? "");
+            bool fromLayout = !(mySecState && myData.mySecText != null) && myKeyText != null;
+            string text = fromLayout ? myKeyText : ((mySecState && myData.mySecText != null) ? myData.mySecText : (myData.myPrimeText ?? ""));
             string icon = myData.myIcon;
 
             if (myIsDown && myData.myIconDown != null)
@@ -73,7 +74,7 @@ namespace dalnetix
             else if (mySecState && myData.myIconSec != null)
                 icon = myData.myIconSec;
 
-            draw(icon, myShouldTranslate ? CTranslate.translate(text) : text);
+            draw(icon, (myShouldTranslate || !fromLayout) ? CTranslate.translate(text) : text);
         }
 
         #region events
