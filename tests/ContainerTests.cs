@@ -110,5 +110,6 @@ public class ContainerTests
         Assert.Contains("no archive", File.ReadAllText(Path.Combine(dir, "error.log")));
         Assert.Contains("Reload BarChart", File.ReadAllText(Path.Combine(dir, "info.log")));
         Assert.DoesNotContain("no archive", File.ReadAllText(Path.Combine(dir, "info.log")));
+        Directory.Delete(dir, true);
     }
 }
