@@ -722,6 +722,7 @@ namespace Selsatia
             IQuadContent instance = CQuad.quadQueue.dequeue(out pos);
             if (instance != null)
             {
+                CQuad.hideAll();
                 CQuad.resetMyTouchTimeout();
                 CQuad._Panel.Dispatcher.BeginInvoke(new dlgSelectTab(CQuad.selectTab), instance._id, pos);
             }

@@ -23,7 +23,7 @@ namespace GPContainerHost
         static void Main(string[] args)
         {
             string language = args.Length > 0 ? args[0] : "de";
-            Application app = new Application();
+            Application app = new Application { ShutdownMode = ShutdownMode.OnMainWindowClose };
             Window window = new Window { Title = "GPContainerHost", SizeToContent = SizeToContent.WidthAndHeight,
                                          ResizeMode = ResizeMode.NoResize, Content = new Border { Width = 800, Height = 480 } };
             window.Show();
@@ -49,7 +49,7 @@ namespace GPContainerHost
                 bus[int.Parse(line.Split(';')[0])] = double.Parse(line.Split(';')[1], CultureInfo.InvariantCulture);
             cb.RegisterKNXObserver = tag => { if (bus.ContainsKey(tag)) Echo(tag, bus[tag]); };
             cb.WriteTagDouble = Echo;
-            cb.ToggleTagDouble = (tag, value) => Echo(tag, bus.ContainsKey(tag) && bus[tag] == value ? 0 : value);
+            cb.ToggleTagDouble = (tag, value) => Echo(tag, bus.ContainsKey(tag) && bus[tag] != 0 ? 0 : value);
             cb.WriteTagString = (tag, text) => container.notifyObservers(tag, 0, text);
 
             container.init();
