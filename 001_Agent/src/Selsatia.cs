@@ -600,7 +600,7 @@ namespace Selsatia
 
         public static void notImplemented()
         {
-            GPContainer.Instance.logDebug("Callback not implemented: " + new StackTrace().GetFrame(0).GetMethod().Name);
+            GPContainer.Instance.logDebug("Callback not implemented: " + new StackTrace().GetFrame(1).GetMethod().Name);
         }
 
         public void registerObserver(int tagId, CQuadEnvironment.DelegateOnTagChanged onTagChanged)
@@ -643,9 +643,13 @@ namespace Selsatia
                     Double[] aCount = null;
                     aCount = DataloggerChannelData(aArchives[ii], timePeriod, "count", blockCount);
                         
-                    int[] adummy = new Int32[aCount.Length];
-                    for (int jj = 0; jj < aCount.Length; jj++)
-                        adummy[jj] = (int)aCount[jj];
+                    int[] adummy = null;
+                    if (aCount != null)
+                    {
+                        adummy = new Int32[aCount.Length];
+                        for (int jj = 0; jj < aCount.Length; jj++)
+                            adummy[jj] = (int)aCount[jj];
+                    }
 
                     Double[] aSum = DataloggerChannelData(aArchives[ii], timePeriod, "sum", blockCount);
                     Double[] aMin = DataloggerChannelData(aArchives[ii], timePeriod, "min", blockCount);

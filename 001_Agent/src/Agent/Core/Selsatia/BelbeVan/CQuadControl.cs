@@ -114,11 +114,14 @@ namespace Selsatia
                     }
                     myControlLeft = key;
                     myControlPos = i;
-                    myTabs.drawTabs(myControlLeft, myControlPos, myContentList);
+                    if (myTabs != null)
+                    {
+                        myTabs.drawTabs(myControlLeft, myControlPos, myContentList);
+                    }
                     myPanelQuad.showContent(myControlPos, _pos);
 
-                    myBtnLeft._active = (myControlLeft > 0);
-                    myBtnRight._active = (myControlLeft + myTabs.Length < myContentList.Count);
+                    myBtnLeft._active = (myTabs != null && myControlLeft > 0);
+                    myBtnRight._active = (myTabs != null && myControlLeft + myTabs.Length < myContentList.Count);
                     return;
                 }
             }
@@ -140,9 +143,9 @@ namespace Selsatia
                 }
 
                 myBtnLeft._active = false;
-                myBtnRight._active = (myContentList.Count > myTabs.Length);
+                myBtnRight._active = (myTabs != null && myContentList.Count > myTabs.Length);
 
-                if (myContentList.Count > 0)
+                if (myTabs != null && myContentList.Count > 0)
                 {
                     myTabs.drawTabs(myControlLeft, myControlPos, myContentList);
                 }

@@ -25,6 +25,7 @@ namespace Selsatia
             int command = isVisible ? 1 : 0;
             ShowWindow(hwndBar, command);
             ShowWindow(hwndOrb, command);
+            _visible = isVisible;
         }
 
         [DllImport("user32.dll", EntryPoint = "FindWindow")]

@@ -91,7 +91,7 @@ namespace Selsatia
 		public void runTabIcon(Canvas _canvas, int _width, int _height)
 		//------------------------------------------------------------------------------
 		{
-			if (myTabItemData.myIcoTabName != null) {
+			if (myTabItemData != null && myTabItemData.myIcoTabName != null) {
 				myIcoTab	= CIconVector.create(myTabItemData.myIcoTabName, _width, _height, _canvas);
 				myIcoTab.Visibility =  Visibility.Collapsed;
 			}

@@ -45,10 +45,12 @@ namespace Selsatia
 		//------------------------------------------------------------------------------
 		{
 			try {
-				if (_aktivPos < _leftPos || _aktivPos >= (_leftPos + myTabList.Count)) {
-					myIcoTabEmpty.Visibility = Visibility.Visible;
-				}else{
-					myIcoTabEmpty.Visibility = Visibility.Collapsed;
+				if (myIcoTabEmpty != null) {
+					if (_aktivPos < _leftPos || _aktivPos >= (_leftPos + myTabList.Count)) {
+						myIcoTabEmpty.Visibility = Visibility.Visible;
+					}else{
+						myIcoTabEmpty.Visibility = Visibility.Collapsed;
+					}
 				}
 
 				int	itemPos = _leftPos;

@@ -65,7 +65,7 @@ namespace Selsatia
 					case "lang"		:
 						string	id	= _reader.GetAttribute("id");
 						if (id == runLanguage) {
-							string lang	= _reader.ReadElementContentAsString();
+							string lang	= _reader.ReadString();
 							CTranslate._langCode	= lang;
 						}
 						break;
@@ -106,7 +106,7 @@ namespace Selsatia
 					case "keyboard"					:
 						string	id                  	= _reader.GetAttribute("id");
 						_reader.MoveToContent();
-						string	path					= _parentPath + "/" + _reader.ReadElementContentAsString();
+						string	path					= _parentPath + "/" + _reader.ReadString();
 						byte[]	data				= GPContainer.Instance.LoadFile(GPContainer._StorageId, path);
 						if (data != null) {
 							XmlReader	xml			= XmlReader.Create(new MemoryStream(data));
