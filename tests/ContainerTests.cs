@@ -3,6 +3,7 @@ using System.IO;
 using System.Xml;
 using dalnetix;
 using dalnetix.Core.Util;
+using dalnetix.UI.Module;
 using Selsatia;
 using Xunit;
 
@@ -95,6 +96,18 @@ public class ContainerTests
     public void C11_CalendarWeeksFollowIso8601(int year, int month, int day, int week)
     {
         Assert.Equal(week, DateUtils.GetCalendarWeek(new DateTime(year, month, day)).Week);
+    }
+
+    [Fact]
+    public void C11_ChartWithoutTimespanOrTypeKeepsTheDailyDefaults()
+    {
+        XmlReader xml = XmlReader.Create(new StringReader("<chart name='#chart.7d' id='7d'> </chart>"));
+        xml.MoveToContent();
+
+        ChartDetailData chart = new ChartDetailData(xml);
+
+        Assert.Equal(1440, chart.TimeSpan);
+        Assert.Equal("D", chart.Type);
     }
 
     [Fact]

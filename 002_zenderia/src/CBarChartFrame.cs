@@ -128,6 +128,8 @@ namespace dalnetix.UI.Module
         private double myKO2_value = 0.0;
 
         private System.Windows.RoutedEventHandler loadHandler;
+        private bool myTagsRegistered = false;
+        private bool myStopped = false;
 
         public bool mySimulationMode = true;
 
@@ -389,11 +391,13 @@ namespace dalnetix.UI.Module
             }
             myChart.run(this, myLeft, myTop, myNeed2YAxis);
             Loaded += loadHandler;
+            myStopped = false;
         }
 
         public override void Stop()
         {
             Loaded -= loadHandler;
+            myStopped = true;
             myReloadTimer.Stop();
 
             clear();
@@ -417,14 +421,15 @@ namespace dalnetix.UI.Module
 
         private void OnLoad(object sender, System.Windows.RoutedEventArgs args)
         {
-            if (KoID_1 > 0)
+            if (KoID_1 > 0 && !myTagsRegistered)
             {
                 CQuadEnvironment._item.registerTag(KoID_1, new CQuadEnvironment.DelegateOnTagChanged(onKOChanged));
             }
-            if (KoID_2 > 0)
+            if (KoID_2 > 0 && !myTagsRegistered)
             {
                 CQuadEnvironment._item.registerTag(KoID_2, new CQuadEnvironment.DelegateOnTagChanged(onKOChanged));
             }
+            myTagsRegistered = true;
 
             if (Controller != null)
             {
@@ -951,7 +956,7 @@ namespace dalnetix.UI.Module
             if (legend1Data != null)
             {
                 legend1 = new CChartLegend(legend1Data);
-                legend1.IconName = !string.IsNullOrEmpty(IconNameSerial1) ? IconNameSerial1 : icoSerial1Data._icon;
+                legend1.IconName = !string.IsNullOrEmpty(IconNameSerial1) ? IconNameSerial1 : (icoSerial1Data != null ? icoSerial1Data._icon : null);
                 legend1.run(this,BarColor, LAYOUT_TYPE.LAYER_1);
             }
 
@@ -971,7 +976,7 @@ namespace dalnetix.UI.Module
                 if (legend2Data != null)
                 {
                     legend2 = new CChartLegend(legend2Data);
-                    legend2.IconName = !string.IsNullOrEmpty(IconNameSerial2) ? IconNameSerial2 : icoSerial2Data._icon;
+                    legend2.IconName = !string.IsNullOrEmpty(IconNameSerial2) ? IconNameSerial2 : (icoSerial2Data != null ? icoSerial2Data._icon : null);
                     legend2.run(this, BarColor, LAYOUT_TYPE.LAYER_2);
                 }
             }
@@ -1267,6 +1272,10 @@ namespace dalnetix.UI.Module
 
         private void ReloadChart()
         {
+            if (myStopped)
+            {
+                return;
+            }
             CLog.logInfo("QUAD", "Reload BarChart (byTimer)");
             ReDrawChart(myChartNo);
         }
@@ -1286,7 +1295,10 @@ namespace dalnetix.UI.Module
             }
             finally
             {
-                myReloadTimer.Start();
+                if (!myStopped)
+                {
+                    myReloadTimer.Start();
+                }
             }
         }
     }

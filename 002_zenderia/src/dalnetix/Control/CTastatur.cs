@@ -774,7 +774,7 @@ namespace dalnetix
 
         private void CopyEditToField()
         {
-            if (popupField != null)
+            if (popupField != null && textBox != null)
             {
                 popupField._value = textBox.Text;
             }
@@ -782,7 +782,7 @@ namespace dalnetix
 
         private void ShiftEditToField()
         {
-            if (popupField != null)
+            if (popupField != null && textBox != null)
             {
                 popupField._value = textBox.Text;
                 textBox.Disable();
@@ -791,7 +791,7 @@ namespace dalnetix
 
         private void ShiftFieldToEdit()
         {
-            if (popupField != null)
+            if (popupField != null && textBox != null)
             {
                 textBox.Text = popupField._value;
                 textBox.CaretIndex = textBox.Text.Length;
@@ -994,7 +994,7 @@ namespace dalnetix
         {
             try
             {
-                if (popupField != null && popupField.Field != null)
+                if (popupField != null && popupField.Field != null && this.textBox != null)
                 {
                     if (this.popupCanvas == null)
                     {

@@ -349,6 +349,11 @@ namespace dalnetix
             if (this.hasAction1)
             {
                 myBgIcon._left += (int)this.actionButton1.Width;
+
+                if (!this.hasAction2)
+                {
+                    myBgIcon._width -= (int)this.actionButton1.Width;
+                }
             }
 
             if (this.hasAction2)
@@ -377,6 +382,9 @@ namespace dalnetix
         private void ShrinkText()
         {
             myText.Collapse();
+
+            myText._left = myData.TextLeft;
+            myText._width = myData.TextWidth;
 
             if (this.hasAction1)
             {

@@ -132,7 +132,7 @@ namespace dalnetix.UI.Module
                     for (int _no = 0; _no < myData.myBarLayer2_Data.Count; _no++)
                     {
                         myData.myBarLayer2_Data.Bars[_no] = new CIconVector(myData.myBarLayer2_Data.bar_Data);
-                        myData.myBarLayer2_Data.Bars[_no]._icon = myData.myBarLayer1_Data.icon_Data.icon_layer2;
+                        myData.myBarLayer2_Data.Bars[_no]._icon = myData.myBarLayer2_Data.icon_Data.icon_layer2;
 
                         myData.myBarLayer2_Data.Bars[_no]._left += _offset * _no;
                         myData.myBarLayer2_Data.Bars[_no].run(this);
@@ -363,10 +363,13 @@ namespace dalnetix.UI.Module
                 }
             }
 
-            myAxisY.lblMaxValue1._text = myMaxValue1.ToString("0");
-            if (_has2Axis)
+            if (myAxisY != null)
             {
-                myAxisY.lblMaxValue2._text = myMaxValue2.ToString("0");
+                myAxisY.lblMaxValue1._text = myMaxValue1.ToString("0");
+                if (_has2Axis)
+                {
+                    myAxisY.lblMaxValue2._text = myMaxValue2.ToString("0");
+                }
             }
         }
 

@@ -28,9 +28,13 @@ namespace dalnetix.UI.Module
             if (!_xml.IsEmptyElement)
             {
                 var _eName = _xml.Name;
-                myName = _xml.GetAttribute("name");
-                int.TryParse(_xml.GetAttribute("timespan"), out myTimeSpan);
-                myType = _xml.GetAttribute("type");
+                myName = _xml.GetAttribute("name") ?? myName;
+                int timeSpan;
+                if (int.TryParse(_xml.GetAttribute("timespan"), out timeSpan))
+                {
+                    myTimeSpan = timeSpan;
+                }
+                myType = _xml.GetAttribute("type") ?? myType;
                 ID = _xml.GetAttribute("id");
 
                 while (_xml.Read())
