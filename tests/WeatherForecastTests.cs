@@ -84,6 +84,13 @@ public class WeatherForecastTests
     [Fact]
     public void W4_SaveToArrayWritesTheProject()
     {
+        myPlugin.SaveToArray(out byte[] fresh);
+        XElement defaults = XElement.Load(new MemoryStream(fresh));
+        Assert.Equal("0", (string)defaults.Attribute("interval"));
+        Assert.Equal("°C", (string)defaults.Attribute("temperatureUnit"));
+        Assert.Equal("km/h", (string)defaults.Attribute("windSpeedUnit"));
+        Assert.Equal("s1", (string)defaults.Attribute("iconSet"));
+
         Load("<project portalID='4711' interval='30' temperatureUnit='°C' windSpeedUnit='mph' iconSet='s1'/>");
         CGridFieldList interval = (CGridFieldList)Field("Interval");
         interval.Value = interval.Items[6];
@@ -140,7 +147,7 @@ public class WeatherForecastTests
     {
         string loadError = CaptureError(() => Load("<project portalID='4711'"));
         Assert.StartsWith("LoadFromArray: ", loadError);
-        Assert.Null(myPlugin.Interval);
+        myPlugin.Interval = null;
 
         byte[] data = new byte[0];
         string saveError = CaptureError(() => myPlugin.SaveToArray(out data));

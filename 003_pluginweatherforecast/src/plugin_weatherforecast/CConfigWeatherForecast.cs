@@ -223,6 +223,11 @@ namespace plugin_weatherforecast
                 iconSets.Add(new CComboIconSet("s1"));
                 iconSets.Add(new CComboIconSet("s2"));
 
+                interval = intervals[0];
+                temperatureUnit = temperatureUnits[0];
+                windSpeedUnit = windSpeedUnits[0];
+                iconSet = iconSets[0];
+
 
                 intervalField = new CGridFieldList(301, CQConfig.FW.Translate("#1-3_interval"), CQConfig.FW.Translate("#1-3_interval_info"), intervals.ToArray(), this, "Interval");
                 temperatureUnitField = new CGridFieldList(302, CQConfig.FW.Translate("#1-3_temperatureUnit"), CQConfig.FW.Translate("#1-3_temperatureUnit_info"), temperatureUnits.ToArray(), this, "TemperatureUnit");
