@@ -994,9 +994,9 @@ namespace dalnetix
         {
             try
             {
-                if (popupField != null && popupField.Field != null && this.textBox != null)
+                if (popupField != null && popupField.Field != null)
                 {
-                    if (this.popupCanvas == null)
+                    if (this.popupCanvas == null && this.textBox != null)
                     {
                         this.popupCanvas = popupField.ParentCanvas;
                         this.popupCanvas.Children.Insert(0, this.textBox);
