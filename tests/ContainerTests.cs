@@ -7,7 +7,7 @@ using dalnetix.UI.Module;
 using Selsatia;
 using Xunit;
 
-// Rules of the container's jobs that run without WPF, through the container's own classes,
+// Rules of the container that run without WPF, through the container's own classes,
 // on the data files of the container's example (examples/GPContainerHost/storage).
 public class ContainerTests
 {
@@ -17,7 +17,7 @@ public class ContainerTests
     }
 
     [Fact]
-    public void C1_TranslationsOfAllFilesInTheLanguageOfTheMap()
+    public void TranslationsOfAllFilesInTheLanguageOfTheMap()
     {
         CTranslate.readTransData(File.OpenRead(Storage("framework/language.xml")));
         CTranslate.readTransData(File.OpenRead(Storage("client/language.xml")));
@@ -31,7 +31,7 @@ public class ContainerTests
     }
 
     [Fact]
-    public void C10_KeyboardLayoutPagesGiveTheKeysTexts()
+    public void KeyboardLayoutPagesGiveTheKeysTexts()
     {
         CTastaturLayout layout = new CTastaturLayout();
         XmlReader xml = XmlReader.Create(Storage("framework/keyboard/latin.xml"));
@@ -41,12 +41,12 @@ public class ContainerTests
         Assert.Equal("q", layout.getPage(0).getText(1));
         Assert.Equal("Q", layout.getPage(1).getText(1));
         Assert.Equal("ä", layout.getPage(2).getText(11));
-        Assert.Null(layout.getPage(0).getText(901));
+        Assert.Null(layout.getPage(0).getText(CTastatur.keyCapsLock));
         Assert.Null(layout.getPage(4));
     }
 
     [Fact]
-    public void C9_QueueGivesTheLowestPriorityNumberFirst()
+    public void QueueGivesTheLowestPriorityNumberFirst()
     {
         QuadQueue queue = new QuadQueue();
         queue.enqueue(null, 3, 60, 1);
@@ -65,7 +65,7 @@ public class ContainerTests
     }
 
     [Fact]
-    public void C9_CheckLeaseDropsTheRequestsWhoseLeaseIsOver()
+    public void CheckLeaseDropsTheRequestsWhoseLeaseIsOver()
     {
         QuadQueue queue = new QuadQueue();
         queue.enqueue(null, 1, -1, 1);
@@ -80,7 +80,7 @@ public class ContainerTests
     }
 
     [Fact]
-    public void C7_CameraPictureUrlIsRelativeToTheStorage()
+    public void CameraPictureUrlIsRelativeToTheStorage()
     {
         Uri url = new GPCallback(null).buildCamArchPicUrl(3, 17);
 
@@ -93,13 +93,13 @@ public class ContainerTests
     [InlineData(2021, 1, 4, 1)]
     [InlineData(2024, 12, 30, 1)]
     [InlineData(2026, 12, 10, 50)]
-    public void C11_CalendarWeeksFollowIso8601(int year, int month, int day, int week)
+    public void CalendarWeeksFollowIso8601(int year, int month, int day, int week)
     {
         Assert.Equal(week, DateUtils.GetCalendarWeek(new DateTime(year, month, day)).Week);
     }
 
     [Fact]
-    public void C11_ChartWithoutTimespanOrTypeKeepsTheDailyDefaults()
+    public void ChartWithoutTimespanOrTypeKeepsTheDailyDefaults()
     {
         XmlReader xml = XmlReader.Create(new StringReader("<chart name='#chart.7d' id='7d'> </chart>"));
         xml.MoveToContent();
@@ -111,7 +111,7 @@ public class ContainerTests
     }
 
     [Fact]
-    public void C1_LogWritesErrorsAndInfosToTheirFiles()
+    public void LogWritesErrorsAndInfosToTheirFiles()
     {
         string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
         Directory.CreateDirectory(dir);

@@ -46,7 +46,7 @@ public class WeatherForecastTests
     }
 
     [Fact]
-    public void W1_InitOffersTheOptionLists()
+    public void InitOffersTheOptionLists()
     {
         Assert.Equal(new[] { "#1-3_interval_off", "30 min", "1 h", "2 h", "6 h", "12 h", "24 h" }, Items(Field("Interval")));
         Assert.Equal(new[] { "°C", "°F" }, Items(Field("TemperatureUnit")));
@@ -55,7 +55,7 @@ public class WeatherForecastTests
     }
 
     [Fact]
-    public void W2_OnSelectNodeBindsTheFieldsToTheProperties()
+    public void OnSelectNodeBindsTheFieldsToTheProperties()
     {
         Assert.Equal(new[] { "PortalID", "Interval", "TemperatureUnit", "WindSpeedUnit", "IconSet" }, myGrid.Fields.Select(f => f.PropertyName));
         Assert.IsType<CGridFieldStandard>(Field("PortalID"));
@@ -69,7 +69,7 @@ public class WeatherForecastTests
     }
 
     [Fact]
-    public void W3_LoadFromArraySetsTheProperties()
+    public void LoadFromArraySetsTheProperties()
     {
         Load("<project portalID='4711' interval='360' temperatureUnit='°F' windSpeedUnit='kn' iconSet='s2'/>");
 
@@ -82,7 +82,7 @@ public class WeatherForecastTests
     }
 
     [Fact]
-    public void W4_SaveToArrayWritesTheProject()
+    public void SaveToArrayWritesTheProject()
     {
         myPlugin.SaveToArray(out byte[] fresh);
         XElement defaults = XElement.Load(new MemoryStream(fresh));
@@ -109,10 +109,10 @@ public class WeatherForecastTests
     }
 
     [Fact]
-    public void W5_TheOtherAnswers()
+    public void TheOtherPluginMembersGiveTheirFixedAnswers()
     {
-        CPluginListItems childs = myPlugin.GetChilds();
-        Assert.False(childs.Sort);
+        CPluginListItems children = myPlugin.GetChilds();
+        Assert.False(children.Sort);
         Assert.Null(myPlugin.CreateChild());
         Assert.False(myPlugin.DeleteChild(new CPluginListItem()));
         Assert.False(myPlugin.CanAddChilds() || myPlugin.CanDeleteChilds() || myPlugin.CanMoveChilds());
