@@ -272,7 +272,7 @@ namespace plugin_weatherforecast
 
         public bool DeleteChild(CPluginListItem _child)
         {
-            return (_child != null) && (_child.Tag != null) && (false);
+            return false;
         }
 
         public void GetLinks(ref List<CPluginLink> _lst)
@@ -290,9 +290,9 @@ namespace plugin_weatherforecast
                         xmlReader.MoveToContent();
                         PortalID = xmlReader.GetAttribute("portalID");
 
-                        int interval = 0;
-                        int.TryParse(xmlReader.GetAttribute("interval"), out interval);
-                        Interval = new CComboInterval(interval);
+                        int minutes = 0;
+                        int.TryParse(xmlReader.GetAttribute("interval"), out minutes);
+                        Interval = new CComboInterval(minutes);
 
                         string val = xmlReader.GetAttribute("temperatureUnit");
                         TemperatureUnit = new CComboUnit(val ?? "°C");
