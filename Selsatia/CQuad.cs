@@ -336,9 +336,6 @@ namespace Selsatia
                     CTranslate.readTransData(new MemoryStream(cClass._languageData));
                      CIconVector.addArchiv(new MemoryStream(cClass._iconsData));
 
-                    myQuadContent = null;
-                    assembly = null;
-
                     if (cInstance._masterPluginType == "")
                     {
                         assembly = cClass._assembly;

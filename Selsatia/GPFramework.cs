@@ -65,8 +65,7 @@ namespace Selsatia
 					case "lang"		:
 						string	id	= _reader.GetAttribute("id");
 						if (id == runLanguage) {
-							string lang	= _reader.ReadString();
-							CTranslate._langCode	= lang;
+							CTranslate._langCode	= _reader.ReadString();
 						}
 						break;
 					}

@@ -481,11 +481,11 @@ namespace Selsatia
                                 switch (_xml.Name)
                                 {
                                     case "camarch":
-                                        int anz = int.Parse(_xml.GetAttribute("count"));
-                                        if (anz > 0 && anz <= 1000)
+                                        int count = int.Parse(_xml.GetAttribute("count"));
+                                        if (count > 0 && count <= 1000)
                                         {
-                                            aDate = new string[anz];
-                                            aKey = new string[anz];
+                                            aDate = new string[count];
+                                            aKey = new string[count];
                                         }
                                         break;
                                     case "pic":
@@ -640,29 +640,28 @@ namespace Selsatia
                     GPContainer.Instance.logDebug("Blockgroesse: " + blockSize);
                     GPContainer.Instance.logDebug("Anzahl Bloecke: " + blockCount);
                     
-                    Double[] aCount = null;
-                    aCount = DataloggerChannelData(aArchives[ii], timePeriod, "count", blockCount);
+                    Double[] aCount = DataloggerChannelData(aArchives[ii], timePeriod, "count", blockCount);
                         
-                    int[] adummy = null;
+                    int[] countList = null;
                     if (aCount != null)
                     {
-                        adummy = new Int32[aCount.Length];
+                        countList = new Int32[aCount.Length];
                         for (int jj = 0; jj < aCount.Length; jj++)
-                            adummy[jj] = (int)aCount[jj];
+                            countList[jj] = (int)aCount[jj];
                     }
 
                     Double[] aSum = DataloggerChannelData(aArchives[ii], timePeriod, "sum", blockCount);
                     Double[] aMin = DataloggerChannelData(aArchives[ii], timePeriod, "min", blockCount);
                     Double[] aMax = DataloggerChannelData(aArchives[ii], timePeriod, "max", blockCount);
 
-                    if ((adummy == null) || (aSum == null) || (aMin == null) || (aMax == null) || ((adummy.Length != blockCount) || (aSum.Length != blockCount)
+                    if ((countList == null) || (aSum == null) || (aMin == null) || (aMax == null) || ((countList.Length != blockCount) || (aSum.Length != blockCount)
                                                                                                     || (aMin.Length != blockCount) || (aMax.Length != blockCount)))
                         break;
 
                     for (int jj = 0; jj < blockCount; jj++)
-                        GPContainer.Instance.logDebug("Block " + jj + ": Count = " + adummy[jj] + ", Sum = " + aSum[jj] + ", Min = " + aMin[jj] + ", Max = " + aMax[jj]);
+                        GPContainer.Instance.logDebug("Block " + jj + ": Count = " + countList[jj] + ", Sum = " + aSum[jj] + ", Min = " + aMin[jj] + ", Max = " + aMax[jj]);
 
-                    dlgArchivItemReady(aArchives[ii], adummy, aSum, aMin, aMax);
+                    dlgArchivItemReady(aArchives[ii], countList, aSum, aMin, aMax);
                 }
             }
 
@@ -686,9 +685,7 @@ namespace Selsatia
         public Uri buildCamArchPicUrl(int _archKey, int _picKey)
         {
             string pathTotalImage = "plugins\\camarch\\pic\\" + _archKey.ToString() + "\\" + _picKey.ToString();
-            Uri url = new Uri(pathTotalImage, UriKind.Relative);
-
-            return url;
+            return new Uri(pathTotalImage, UriKind.Relative);
         }
 
         public static void onTopAndClearPopups(IQuadContent _instance, int _pos)
@@ -856,7 +853,7 @@ namespace Selsatia
 
         public void enqueue(IQuadContent _instance, int _priority, int _lease, int _pos)
         {
-            this.queue.Add(new Object[] { _instance, _priority, _lease, DateTime.Now.Ticks/10000000, _pos});
+            this.queue.Add(new Object[] { _instance, _priority, _lease, DateTime.Now.Ticks/TimeSpan.TicksPerSecond, _pos});
             this.queue.Sort(QuadQueue.ComparePrio);
         }
 
@@ -865,7 +862,7 @@ namespace Selsatia
             for (int i = 0; i < this.queue.Count; i++)
             {
                 long itemTime = (long)this.queue[i][3];
-                long currentTime = DateTime.Now.Ticks/10000000;
+                long currentTime = DateTime.Now.Ticks/TimeSpan.TicksPerSecond;
                 if ((currentTime - itemTime) > (int)this.queue[i][2])
                 {
                     this.queue.RemoveAt(i);
