@@ -39,8 +39,8 @@ namespace dalnetix
         #region fields
         private static CTastatur myItem = null;
         private static readonly Color imeStandardColor = Colors.Black;          // ### deep black: #FF000000
-        private static readonly Color imeHiglightColor = Colors.Blue;
-        private static readonly Color imeLanguageSwichKeyColor = Colors.PaleGreen;
+        private static readonly Color imeHighlightColor = Colors.Blue;
+        private static readonly Color imeLanguageSwitchKeyColor = Colors.PaleGreen;
 
         CTastaturLayout[] myLayout = new CTastaturLayout[2];
         CTastaturLayout aktLayout = null;
@@ -56,12 +56,12 @@ namespace dalnetix
         const int keyLanguageSwitch = 50;
         const int keySpace          = 51;
         
-        const int iconShapeIndex            = 8;
-        const int iconArrowUpIndex          = 43;
-        const int iconArrowDownIndex        = 44;
-        const int iconArrowPageUpIndex      = 32;
-        const int iconArrowPageDownIndex    = 56;
-        const int iconLanguageSwitchIndex   = 57;
+        const int iconShapeIndex            = keyShape + keyToIconOffset;
+        const int iconArrowUpIndex          = keyArrowUp + keyToIconOffset;
+        const int iconArrowDownIndex        = keyArrowDown + keyToIconOffset;
+        const int iconArrowPageUpIndex      = keyArrowPageUp + keyToIconOffset;
+        const int iconArrowPageDownIndex    = keyArrowPageDown + keyToIconOffset;
+        const int iconLanguageSwitchIndex   = keyLanguageSwitch + keyToIconOffset;
 
         //List of all KeyAreaDatas
         List<CPopupClickAreaData> clickListData = new List<CPopupClickAreaData>();
@@ -70,13 +70,13 @@ namespace dalnetix
         //List sorted by keys of all KeyAreas
         Dictionary<int, CPopupClickArea> clickDict = new Dictionary<int, CPopupClickArea>();
 
-        #region new fields
+        #region keyboard state
         Canvas displayCanvas;            //The Canvas where this keyboard runs
         CIconVector bgIcon;  // ### (does not seem to be read / used anymore...)
 
-        CTastaturLayoutPage aktPage;     //The actual page
+        CTastaturLayoutPage aktPage;     //The current page
 
-        //Areas that depends on a second state (used for highlighting)
+        //Areas that depend on a second state (used for highlighting)
         CPopupClickArea capsArea;
         CPopupClickArea shiftArea;
         CPopupClickArea languageToggleArea;
@@ -95,7 +95,7 @@ namespace dalnetix
         bool isSecondLanguage = false;
         bool isShift = false;
 
-        #region new fields for CAlphaPopupField compatibility
+        #region fields for CAlphaPopupField compatibility
         Canvas          popupCanvas;
         CAlphaPopupField popupField;
         TextBox         textBox;
@@ -135,7 +135,7 @@ namespace dalnetix
         }
         #endregion
 
-        #region property #new for IME
+        #region properties for IME
         public IAlphaField _focus
         {
             get
@@ -169,7 +169,7 @@ namespace dalnetix
 
                         Keyboard.Focus(this.textBox);
 
-                        this.ColorContent(imeHiglightColor);
+                        this.ColorContent(imeHighlightColor);
                     }
                     else
                     {
@@ -207,10 +207,10 @@ namespace dalnetix
         }
         #endregion
 
-        public void addKeyboardLayout(int type,XmlReader xml)
+        public void addKeyboardLayout(int id,XmlReader xml)
         {
-            myLayout[type] = new CTastaturLayout();
-            myLayout[type].load(xml);
+            myLayout[id] = new CTastaturLayout();
+            myLayout[id].load(xml);
         }
 
         #region IPopupBase
@@ -224,8 +224,8 @@ namespace dalnetix
                 SetValue(Canvas.TopProperty, 0.0);
                 SetValue(Canvas.LeftProperty, 0.0);
                 this.Background =
-                    new SolidColorBrush(Color.FromArgb((byte)0, (byte)0,
-                                                       (byte)0, (byte)0));
+                    new SolidColorBrush(Color.FromArgb(0, 0,
+                                                       0, 0));
 
                 baseCanvas = new Canvas();
                 baseCanvas.Width = myWidth;
@@ -404,9 +404,7 @@ namespace dalnetix
                             {
                                 case "click":
                                 {
-                                    CPopupClickAreaData buttonData =
-                                        new CPopupClickAreaData(xml);
-                                    clickListData.Add(buttonData);
+                                    clickListData.Add(new CPopupClickAreaData(xml));
                                 }
                                 break;
                             }
@@ -705,9 +703,7 @@ namespace dalnetix
             {
                 this.imm.IMMChangeEvent += this.OnIMMChanged;
 
-                IMMEventArgs immArgs = new IMMEventArgs(6);
-
-                this.OnIMMChanged(this, immArgs);
+                this.OnIMMChanged(this, new IMMEventArgs(IMMProxy.IMN_SETCONVERSIONMODE));
             }
         }
         /// <summary>
@@ -883,7 +879,7 @@ namespace dalnetix
 
             if (this.imeActive)
             {
-                this.ColorContent(imeHiglightColor);
+                this.ColorContent(imeHighlightColor);
             }
             else
             {
@@ -964,9 +960,7 @@ namespace dalnetix
 
         private void SetLanguageSwitchAreaText(string text)
         {
-            CPopupClickArea langSwitchArea = this.clickList[iconLanguageSwitchIndex];
-
-	        langSwitchArea._text = text;
+            this.clickList[iconLanguageSwitchIndex]._text = text;
         }
 
         private void SetShapeSwitchAreaText()
@@ -984,7 +978,7 @@ namespace dalnetix
             this.textBox = new TextBox();
 
             //### transparent text
-            Brush transparency  = new SolidColorBrush(Color.FromArgb((byte)0, (byte)0, (byte)0, (byte)0));
+            Brush transparency  = new SolidColorBrush(Color.FromArgb(0, 0, 0, 0));
 
             this.textBox.Background = transparency;
             this.textBox.Foreground = transparency;
@@ -1020,12 +1014,12 @@ namespace dalnetix
                     if (this.textBox != null)
                     {
                         double textAdjustment = popupField.Field.CText.Top() * 1.5;
-                        double textYOffset = textAdjustment * 2;
+                        double textXOffset = textAdjustment * 2;
 
-                        this.textBox.Left(popupField.Field.Left() + textYOffset);
+                        this.textBox.Left(popupField.Field.Left() + textXOffset);
                         this.textBox.Top(popupField.Field.Top() + textAdjustment);
 
-                        this.textBox.Width = popupField.Field.Width - textYOffset;
+                        this.textBox.Width = popupField.Field.Width - textXOffset;
                         this.textBox.Height = popupField.Field.Height - textAdjustment;
                     }
                 }
@@ -1046,7 +1040,7 @@ namespace dalnetix
             {
                 switch (args.State)
                 {
-                    case 6:        // ### initial invocation do ...
+                    case IMMProxy.IMN_SETCONVERSIONMODE:        // ### initial invocation do ...
                         this.imeActive = imm.IsConversionActive();
 
                         if (this.imeActive)
