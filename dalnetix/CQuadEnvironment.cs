@@ -75,7 +75,7 @@ namespace dalnetix
 
         #endregion
 
-        #region Constructors
+        #region Properties
 
         public static CQuadEnvironment _item { get; } = new CQuadEnvironment();
 
@@ -94,11 +94,11 @@ namespace dalnetix
             this.cbGetArchiv(_timeStart, _blockSize, _blockCount, _archives, _prec, _onItemComplete, _onComplete);
         }
 
-        public void forgroundChanged(bool _forground)
+        public void forgroundChanged(bool _foreground)
         {
             if (this.ForgroundChangedEvent != null)
             {
-                this.ForgroundChangedEvent(_forground);
+                this.ForgroundChangedEvent(_foreground);
             }
         }
 

@@ -49,7 +49,7 @@ namespace dalnetix
                 this.Height = baseHeight;
                 SetValue(Canvas.TopProperty, 0.0);
                 SetValue(Canvas.LeftProperty, 0.0);
-                this.Background = new SolidColorBrush(Color.FromArgb((byte)0, (byte)0, (byte)0, (byte)0));
+                this.Background = new SolidColorBrush(Color.FromArgb(0, 0, 0, 0));
 
                 CPopupArea box = new CPopupArea(myData);
                 box.run(this);

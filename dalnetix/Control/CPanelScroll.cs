@@ -42,9 +42,7 @@ namespace dalnetix
                 {
                     while (xml.Read())
                     {
-                        XmlNodeType nType = xml.NodeType;
-
-                        if (nType == XmlNodeType.Element)
+                        if (xml.NodeType == XmlNodeType.Element)
                         {
                             switch (xml.Name)
                             {

@@ -17,7 +17,7 @@ namespace dalnetix
             Height = _data.myHeight;
             SetValue(Canvas.LeftProperty, (double)_data.myLeft);
             SetValue(Canvas.TopProperty, (double)_data.myTop);
-            Background = new SolidColorBrush(Color.FromArgb((byte)0, (byte)0, (byte)0, (byte)0));
+            Background = new SolidColorBrush(Color.FromArgb(0, 0, 0, 0));
         }
 
         public CText CText

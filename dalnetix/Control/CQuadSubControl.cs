@@ -265,21 +265,19 @@ namespace dalnetix
                     {
                         if (value)
                         {
+                            if (this.myBtnRight.IsEnabled)
                             {
-                                if (this.myBtnRight.IsEnabled)
-                                {
-                                    this.actionButton2.Left(
-                                        this.Width - this.myBtnRight.Width - this.actionButton2.Width);
-                                }
-                                else
-                                {
-                                    this.actionButton2.Left(this.myBtnRight.Left());
-                                }
-
-                                this.actionButton2.Enable();
-
-                                this.ShrinkText();
+                                this.actionButton2.Left(
+                                    this.Width - this.myBtnRight.Width - this.actionButton2.Width);
                             }
+                            else
+                            {
+                                this.actionButton2.Left(this.myBtnRight.Left());
+                            }
+
+                            this.actionButton2.Enable();
+
+                            this.ShrinkText();
                         }
                         else
                         {

@@ -11,7 +11,6 @@ namespace dalnetix.IO
 
     class IMMProxy
     {
-        // Fields
         #region Constants and Fields
 
         [SuppressMessage("Microsoft.Usage", "CA2211:NonConstantFieldsShouldNotBeVisible")]
@@ -54,50 +53,47 @@ namespace dalnetix.IO
 
         #endregion
 
-        // Events
         internal event EventHandler<IMMEventArgs> IMMChangeEvent
         {
             add
             {
-                EventHandler<IMMEventArgs> handler2;
-                EventHandler<IMMEventArgs> stateChanged = _stateChanged;
+                EventHandler<IMMEventArgs> expected;
+                EventHandler<IMMEventArgs> current = _stateChanged;
 
                 do
                 {
-                    handler2 = stateChanged;
+                    expected = current;
 
-                    EventHandler<IMMEventArgs> value2 = (EventHandler<IMMEventArgs>)Delegate.Combine(
-                        handler2,
+                    EventHandler<IMMEventArgs> changed = (EventHandler<IMMEventArgs>)Delegate.Combine(
+                        expected,
                         value);
-                    stateChanged = System.Threading.Interlocked.CompareExchange(ref _stateChanged, value2, handler2);
+                    current = System.Threading.Interlocked.CompareExchange(ref _stateChanged, changed, expected);
                 }
-                while (stateChanged != handler2);
+                while (current != expected);
             }
             remove
             {
-                EventHandler<IMMEventArgs> handler2;
-                EventHandler<IMMEventArgs> stateChanged = this._stateChanged;
+                EventHandler<IMMEventArgs> expected;
+                EventHandler<IMMEventArgs> current = this._stateChanged;
 
                 do
                 {
-                    handler2 = stateChanged;
+                    expected = current;
 
-                    EventHandler<IMMEventArgs> value2 =
-                        (EventHandler<IMMEventArgs>)Delegate.Remove(handler2, value);
-                    stateChanged = System.Threading.Interlocked.CompareExchange(ref _stateChanged, value2, handler2);
+                    EventHandler<IMMEventArgs> changed =
+                        (EventHandler<IMMEventArgs>)Delegate.Remove(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange(ref _stateChanged, changed, expected);
                 }
-                while (stateChanged != handler2);
+                while (current != expected);
             }
         }
 
-        // Constructors
         internal IMMProxy(Visual target)
         {
             this._target = target;
             this.Initialize();
         }
 
-        // Properties
         public bool IsCandidateOpen { get; private set; }
 
         private bool HasImmHandle
