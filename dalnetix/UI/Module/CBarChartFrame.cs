@@ -472,9 +472,7 @@ namespace dalnetix.UI.Module
 
         private DateTime GetStartDate(int _days)
         {
-            DateTime currentDate = DateTime.Now;
-            DateTime dt = DateTime.Now;
-            dt = currentDate.AddDays((-1) * (_days - 1 ));
+            DateTime dt = DateTime.Now.AddDays((-1) * (_days - 1 ));
             return new DateTime(dt.Year, dt.Month, dt.Day, 0, 0, 0);
         }
 
@@ -492,16 +490,11 @@ namespace dalnetix.UI.Module
 
         private string GetWeekDay(int _range, int _day, bool _detail)
         {
-            DateTime currentDate = DateTime.Now;
-            DateTime dt = DateTime.Now;
-            dt = currentDate.AddDays((-1) * (_range - _day - 1));
-
-            string wd="";
+            DateTime dt = DateTime.Now.AddDays((-1) * (_range - _day - 1));
 
             if (_detail)
             {
-                wd = dt.Date.ToString(CTranslate.translate("#formatHeaderDate"));
-                return wd;
+                return dt.Date.ToString(CTranslate.translate("#formatHeaderDate"));
             }
 
             switch (dt.DayOfWeek)
@@ -517,12 +510,11 @@ namespace dalnetix.UI.Module
             return "?";
         }
 
-        private string GetCalenderWeek(int no, bool _detail)
+        private string GetCalendarWeek(int no, bool _detail)
         {
             int cw = 0;
             int year = DateTime.Now.Year;
-            int tmp = DateUtils.GetCalendarWeek(DateTime.Now).Week;
-            cw = tmp + no;
+            cw = DateUtils.GetCalendarWeek(DateTime.Now).Week + no;
             if (cw > 52)
             {
                 cw -= 52;
@@ -538,12 +530,11 @@ namespace dalnetix.UI.Module
             return cw.ToString();
         }
 
-        private int GetDaysOfCurrentWeek_X()
+        private int GetDaysOfCurrentWeek()
         {
             int dt = 0;
-            DateTime currentDate = DateTime.Now;
 
-            switch (currentDate.DayOfWeek)
+            switch (DateTime.Now.DayOfWeek)
             {
                 case DayOfWeek.Monday: dt = 0; break;
                 case DayOfWeek.Tuesday: dt = 1; break;
@@ -565,7 +556,7 @@ namespace dalnetix.UI.Module
                 ids[i] = _id[i];
                 dp[i] = 0;
             }
-            InitializetStatistics();
+            InitializeStatistics();
 
             switch (type)
             {
@@ -576,7 +567,7 @@ namespace dalnetix.UI.Module
                     CQuadEnvironment._item.getArchiv(GetStartDate(_count), _timespan, _count, ids, dp, onArchiveItemCompleteDay, onArchiveComplete);
                     break;
                 case "W":
-                    int daysOfWeek = ((_count - 1) * 7) + GetDaysOfCurrentWeek_X();
+                    int daysOfWeek = ((_count - 1) * 7) + GetDaysOfCurrentWeek();
                     CQuadEnvironment._item.getArchiv(GetStartDate(daysOfWeek), _timespan, daysOfWeek, ids, dp, onArchiveItemCompleteWeek, onArchiveComplete);
                     break;
                 case "M":
@@ -584,7 +575,7 @@ namespace dalnetix.UI.Module
             }
         }
 
-        private void InitializetStatistics()
+        private void InitializeStatistics()
         {
             min1 = double.MaxValue;
             min2 = double.MaxValue;
@@ -654,13 +645,13 @@ namespace dalnetix.UI.Module
             }
         }
 
-        private double GetAggregationValue(ARCHIVE_AGGREGATION agg, double min, double max, double average, int count)
+        private double GetAggregationValue(ARCHIVE_AGGREGATION agg, double min, double max, double sum, int count)
         {
             switch (agg)
             {
                 case ARCHIVE_AGGREGATION.MIN: return min;
                 case ARCHIVE_AGGREGATION.MAX: return max;
-                case ARCHIVE_AGGREGATION.AVERAGE: if (count == 0) { return 0; } return average / count;
+                case ARCHIVE_AGGREGATION.AVERAGE: if (count == 0) { return 0; } return sum / count;
             }
             return max;
         }
@@ -787,7 +778,7 @@ namespace dalnetix.UI.Module
             }
             for (int i = 0; i < 52; i++)
             {
-                myChart.SetAxis(i, GetCalenderWeek(i + 1, false), GetCalenderWeek(i + 1, true));
+                myChart.SetAxis(i, GetCalendarWeek(i + 1, false), GetCalendarWeek(i + 1, true));
             }
         }
 
@@ -840,7 +831,7 @@ namespace dalnetix.UI.Module
         private void SimulationMode(LAYOUT_TYPE _type, int _count, string _mode)
         {
             double val = 0.0;
-            InitializetStatistics();
+            InitializeStatistics();
             for (int i = 0; i < _count-1; i++)
             {
                 myChart.SetBarValue(1, i, SimulationData.GetDayData(1, _count, i));
@@ -874,7 +865,7 @@ namespace dalnetix.UI.Module
                 }
                 else if (_mode == "W")
                 {
-                    myChart.SetAxis(i, GetCalenderWeek(i+1,false), GetCalenderWeek(i + 1, true) );
+                    myChart.SetAxis(i, GetCalendarWeek(i+1,false), GetCalendarWeek(i + 1, true) );
                 }
                 else if (_mode == "M")
                 {
@@ -1002,11 +993,6 @@ namespace dalnetix.UI.Module
                 myChartSelect.clear();
                 myChartSelect = null;
             }
-            if (myChartSelect != null)
-            {
-                myChartSelect.clear();
-                myChartSelect = null;
-            }
             if (icoBackground != null)
             {
                 icoBackground.clear();
@@ -1083,20 +1069,20 @@ namespace dalnetix.UI.Module
             }
         }
 
-        private void ReDrawChart(int _chartID)
+        private void ReDrawChart(int _chartNo)
         {
             myReloadTimer.Stop();
             myChart.clear();
             myAxisYData.Unit1 = Unit1;
             myAxisYData.Unit2 = Unit2;
-            myChart.show(LayerType, myChartDetails[_chartID],BarColor,myAxisYData,myNeed2YAxis);
-            myChartSelect._text = string.Format("{0} [{1}]", Title, CTranslate.translate(myChartDetails[_chartID].Name));
-            myChart.SetSelectedBar(LayerType, myChartDetails[_chartID].myBarLayer1_Data.Count - 1);
+            myChart.show(LayerType, myChartDetails[_chartNo],BarColor,myAxisYData,myNeed2YAxis);
+            myChartSelect._text = string.Format("{0} [{1}]", Title, CTranslate.translate(myChartDetails[_chartNo].Name));
+            myChart.SetSelectedBar(LayerType, myChartDetails[_chartNo].myBarLayer1_Data.Count - 1);
             btnRight._active = false;
             btnLeft._active = true;
             if (mySimulationMode)
             {
-                SimulationMode(myLayerType, myChartDetails[_chartID].myBarLayer1_Data.Count, myChartDetails[_chartID].Type);
+                SimulationMode(myLayerType, myChartDetails[_chartNo].myBarLayer1_Data.Count, myChartDetails[_chartNo].Type);
             }
             else
             {
@@ -1109,10 +1095,10 @@ namespace dalnetix.UI.Module
                 {
                     ids = new int[] { Math.Max(ArchiveID_1, ArchiveID_2) };
                 }
-                loadArchive(ids, myChartDetails[_chartID].TimeSpan, myChartDetails[_chartID].myBarLayer1_Data.Count, myChartDetails[_chartID].Type);
+                loadArchive(ids, myChartDetails[_chartNo].TimeSpan, myChartDetails[_chartNo].myBarLayer1_Data.Count, myChartDetails[_chartNo].Type);
             }
             DrawValue();
-            switch (myChartDetails[_chartID].ID)
+            switch (myChartDetails[_chartNo].ID)
             {
                 case "24h":
                     myReloadTimer.Interval = 600000;//10 min
@@ -1231,7 +1217,7 @@ namespace dalnetix.UI.Module
             }
         }
 
-        private void SetEnableChart(string p, bool value)
+        private void SetEnableChart(string _id, bool value)
         {
             myChartDetails.Clear();
             foreach (ChartDetailData dt in myChartDetailsAll)
@@ -1286,7 +1272,7 @@ namespace dalnetix.UI.Module
             {
                 try
                 {
-                    this.Dispatcher.Invoke(DispatcherPriority.Normal, new CBarChartFrame.dlgReload(ReloadChart));
+                    this.Dispatcher.Invoke(DispatcherPriority.Normal, new dlgReload(ReloadChart));
                 }
                 catch (Exception ex)
                 {

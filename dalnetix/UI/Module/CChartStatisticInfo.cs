@@ -52,9 +52,7 @@ namespace dalnetix.UI.Module
 
             while (_xml.Read())
             {
-                var tNodeType = _xml.NodeType;
-
-                switch (tNodeType)
+                switch (_xml.NodeType)
                 {
                     case XmlNodeType.Element:
                         switch (_xml.Name)

@@ -72,9 +72,7 @@ namespace dalnetix.UI.Module
 
                 while (_xml.Read())
                 {
-                    var tNodeType = _xml.NodeType;
-
-                    switch (tNodeType)
+                    switch (_xml.NodeType)
                     {
                         case XmlNodeType.Element:
                             switch (_xml.Name)
